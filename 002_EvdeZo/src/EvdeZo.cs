@@ -61,6 +61,44 @@ namespace EvdeZo {
         }
     }
 
+    internal sealed partial class _DBelsaViaEvents_EventProvider {
+        /// <summary>
+        /// Unadvises every sink helper by its cookie and releases the connection point, if Init
+        /// found one.
+        /// </summary>
+        public void Finalize() {
+            lock (this) {
+                if (this.m_ConnectionPoint != null) {
+                    foreach (_DBelsaViaEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The control's event dispinterface. The control raises no events, so it has no members.
+    /// </summary>
+    [ComImport, TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable), Guid("7C189EEC-3799-4428-B655-F91E672E52A1"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface _DBelsaViaEvents {
+    }
+
+    /// <summary>
+    /// The .NET event interface tied to its provider, which advises the connection point.
+    /// </summary>
+    [ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden), ComEventInterface(typeof(_DBelsaViaEvents), typeof(_DBelsaViaEvents_EventProvider))]
+    public interface _DBelsaViaEvents_Event {
+    }
+
+    /// <summary>
+    /// The coclass interface: new BelsaVia() creates a BelsaViaClass.
+    /// </summary>
+    [ComImport, Guid("116981D7-064F-428F-91D2-99DB564C60A4"), CoClass(typeof(BelsaViaClass))]
+    public interface BelsaVia : _DBelsaVia, _DBelsaViaEvents_Event {
+    }
+
     /// <summary>
     /// The runtime creates this control through COM by the CLSID above. ComSourceInterfaces takes a
     /// double-null-terminated list of event interface names.

@@ -1,0 +1,39 @@
+using System;
+using System.Reflection;
+using AxEvdeZo;
+using Stubs;
+
+namespace Example
+{
+    /// <summary>
+    /// Reads one AxBelsaVia call a line from standard input: the method's name, then its arguments
+    /// separated by spaces, the last taking the rest of the line. Prints the result and any string
+    /// that came back by reference.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            AxBelsaVia ax = new AxBelsaVia();
+            ActiveXHosting.Attach(ax, new BelsaViaControl());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] call = line.Trim().Split(new[] { ' ' }, 2);
+                MethodInfo method = typeof(AxBelsaVia).GetMethod(call[0]);
+                ParameterInfo[] parameters = method.GetParameters();
+                int inputs = Array.FindAll(parameters, p => !p.ParameterType.IsByRef).Length;
+                string[] words = inputs == 0 ? new string[0] : call[1].Split(new[] { ' ' }, inputs);
+                object[] args = new object[parameters.Length];
+                for (int i = 0; i < parameters.Length; i++)
+                {
+                    args[i] = parameters[i].ParameterType.IsByRef ? null : Convert.ChangeType(words[i], parameters[i].ParameterType);
+                }
+                object result = method.Invoke(ax, args);
+                ParameterInfo last = parameters.Length == 0 ? null : parameters[parameters.Length - 1];
+                Console.WriteLine(call[0] + " " + result + (last != null && last.ParameterType.IsByRef ? " " + args[last.Position] : ""));
+            }
+            ActiveXHosting.Detach(ax);
+        }
+    }
+}
