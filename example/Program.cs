@@ -22,16 +22,16 @@ namespace Example
                 string[] call = line.Trim().Split(new[] { ' ' }, 2);
                 MethodInfo method = typeof(AxBelsaVia).GetMethod(call[0]);
                 ParameterInfo[] parameters = method.GetParameters();
-                int inputs = Array.FindAll(parameters, p => !p.ParameterType.IsByRef).Length;
+                int byRef = Array.FindIndex(parameters, p => p.ParameterType.IsByRef);
+                int inputs = byRef < 0 ? parameters.Length : parameters.Length - 1;
                 string[] words = inputs == 0 ? new string[0] : call[1].Split(new[] { ' ' }, inputs);
                 object[] args = new object[parameters.Length];
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    args[i] = parameters[i].ParameterType.IsByRef ? null : Convert.ChangeType(words[i], parameters[i].ParameterType);
+                    args[i] = i == byRef ? null : Convert.ChangeType(words[i], parameters[i].ParameterType);
                 }
                 object result = method.Invoke(ax, args);
-                ParameterInfo last = parameters.Length == 0 ? null : parameters[parameters.Length - 1];
-                Console.WriteLine(call[0] + " " + result + (last != null && last.ParameterType.IsByRef ? " " + args[last.Position] : ""));
+                Console.WriteLine(call[0] + " " + result + (byRef < 0 ? "" : " " + args[byRef]));
             }
             ActiveXHosting.Detach(ax);
         }
