@@ -56,17 +56,21 @@ namespace EvdeZo {
         /// run a second time.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
     }
 
     internal sealed partial class _DBelsaViaEvents_EventProvider {
+        ~_DBelsaViaEvents_EventProvider() {
+            this.Cleanup();
+        }
+
         /// <summary>
         /// Unadvises every sink helper by its cookie and releases the connection point, if Init
         /// found one.
         /// </summary>
-        public void Finalize() {
+        private void Cleanup() {
             lock (this) {
                 if (this.m_ConnectionPoint != null) {
                     foreach (_DBelsaViaEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
