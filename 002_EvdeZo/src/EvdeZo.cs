@@ -35,10 +35,10 @@ namespace EvdeZo {
             IConnectionPoint ppCP = null;
             // Passed as the interface ID of the connection point to find. The array must be
             // exactly 16 bytes, or the Guid constructor throws.
-            Guid tYPELIB_BELSAVIA_CONTROLLIB_GUID = new Guid(new byte[] { 0xec, 0x9e, 0x18, 0x7c, 0x99, 0x37, 40, 0x44, 0xb6, 0x55, 0xf9, 30, 0x67, 0x2e, 0x52, 0xa1 });
+            Guid riid = new Guid(new byte[] { 0xec, 0x9e, 0x18, 0x7c, 0x99, 0x37, 0x28, 0x44, 0xb6, 0x55, 0xf9, 0x1e, 0x67, 0x2e, 0x52, 0xa1 });
             // This ComTypes declaration is not PreserveSig, so if the control lacks this
             // connection point, the failure surfaces as a COMException.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref tYPELIB_BELSAVIA_CONTROLLIB_GUID, out ppCP);
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out ppCP);
             this.m_ConnectionPoint = ppCP;
             this.m_aEventSinkHelpers = new ArrayList();
         }
