@@ -143,12 +143,9 @@ namespace EvdeZo {
         public virtual extern int GetState();
         [DispId(15), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         public virtual extern int DeletePLU(int deptno, int pluno);
-        /// <summary>
-        /// 0x10 is 16, continuing the DispId sequence without a gap.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x10)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(16)]
         public virtual extern int GetTransStatus([MarshalAs(UnmanagedType.BStr)] string sIP, [MarshalAs(UnmanagedType.BStr)] ref string data);
-        [DispId(0x11), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+        [DispId(17), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         public virtual extern int DeletePluAll();
     }
 
@@ -188,9 +185,9 @@ namespace EvdeZo {
         int GetState();
         [DispId(15), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         int DeletePLU(int deptno, int pluno);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x10)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(16)]
         int GetTransStatus([MarshalAs(UnmanagedType.BStr)] string sIP, [MarshalAs(UnmanagedType.BStr)] ref string data);
-        [DispId(0x11), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+        [DispId(17), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         int DeletePluAll();
     }
 }
